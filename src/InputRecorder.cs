@@ -30,3 +30,19 @@ public class RecordedInputAction
         this.velocity = velocity;
     }
 }
+
+public enum InputType
+{
+    Left,
+    Right,
+    Jump,
+    PickUp,
+    Interact,
+    Kill
+}
+
+public enum InputValue
+{
+    Down,
+    Up
+}

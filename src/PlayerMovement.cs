@@ -97,7 +97,7 @@ public class PlayerMovement : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape) && !GameManager.Instance.isPaused && thisGen)
         {
-            GameManager.PauseGame();
+            GameManager.PauseGame(true);
         }
         else if(Input.GetKeyDown(KeyCode.Escape) && GameManager.Instance.isPaused && thisGen)
         {

@@ -1,0 +1,4 @@
+public interface ILeverEvent
+{
+    void LeverSwitched();
+}
