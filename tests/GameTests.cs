@@ -171,12 +171,15 @@ public class GameTests
     {
         PlayerMovement body = Level("press d", "wait 0.3", "release d", "wait 0.2");
         Assert.True(Solid("LeverGate"));
+        Assert.Equal("lever_l", Engine.Find("Lever").GetComponent<SpriteRenderer>().sprite.name);
         Run("press e");
         Assert.True(body.dead);
         Assert.False(Solid("LeverGate"));
         Assert.True(Active("LeverGateOpen"));
+        Run("wait 0.2");
+        Assert.Equal("lever_r", Engine.Find("Lever").GetComponent<SpriteRenderer>().sprite.name);
 
-        Run("wait 1.1");
+        Run("wait 0.9");
         Assert.True(Solid("LeverGate"));
         Assert.False(Active("LeverGateOpen"));
         Run("wait 1");
