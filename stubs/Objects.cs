@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (var (from, to) in map)
                 if (from is Component c && c is not Transform) CopyFields(c, (Component)to, map);
             copy.transform.parent = parent;
-            copy.transform.localPosition = position ?? source.transform.localPosition;
+            if (position is Vector3 p) copy.transform.localPosition = p;
             Engine.Awaken(copy);
             return (T)map[original];
         }
@@ -111,7 +111,6 @@ namespace UnityEngine
             if (live) Engine.roots.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
