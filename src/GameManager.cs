@@ -51,7 +51,8 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            Destroy(Instance);
+            Destroy(this);
+            return;
         }
 
         Input = GetComponent<PlayerInput>();

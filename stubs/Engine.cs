@@ -70,6 +70,7 @@ namespace UnityEngine
         public static void Frame()
         {
             if (Quit) return;
+            DestroyDue();
             frame++;
             Each(null);
             Each("FixedUpdate");
@@ -82,16 +83,22 @@ namespace UnityEngine
                 if (!r.owner.destroyed && r.owner.go.activeInHierarchy) Advance(r.owner, r.routine);
             }
             tweens.RemoveAll(tween => !tween());
-            foreach (var d in destroys.ToList().Where(d => Time.time >= d.at - 1e-4f))
-            {
-                destroys.Remove(d);
-                DestroyNow(d.obj);
-            }
+            DestroyDue();
             keysDown.Clear();
             if (sceneToLoad is int scene)
             {
                 sceneToLoad = null;
                 Load(scene);
+            }
+        }
+
+        // Destroys that are due; also before a frame, so that what was destroyed between frames never starts.
+        private static void DestroyDue()
+        {
+            foreach (var d in destroys.ToList().Where(d => Time.time >= d.at - 1e-4f))
+            {
+                destroys.Remove(d);
+                DestroyNow(d.obj);
             }
         }
 

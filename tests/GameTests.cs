@@ -54,6 +54,14 @@ public class GameTests
         Run("press d", "wait 0.5");
         Assert.True(body.transform.position.x > 1);
         Assert.Equal(body.transform.position.x, Engine.Find("PlayerCam").transform.position.x, 2);
+
+        // A second GameManager that awakes is the one destroyed; the first keeps its place and its input.
+        GameManager first = Manager;
+        UnityEngine.Object.Instantiate(first);
+        Run("wait 0.1");
+        Assert.True(Manager == first && first);
+        Assert.Same(first.GetComponent<UnityEngine.InputSystem.PlayerInput>(), GameManager.Input);
+        Assert.Single(Engine.Objects, g => g.GetComponent<GameManager>() != null);
     }
 
     [Fact]
