@@ -143,11 +143,11 @@ public class GameManager : MonoBehaviour
     public static Color GetNewColor()
     {
         Color formerColor = Instance.nextColor;
-        Color.RGBToHSV(formerColor, out var newH, out var y, out var z);
+        Color.RGBToHSV(formerColor, out var newH, out var saturation, out var value);
         newH += 0.1f;
 
 
-        Instance.nextColor = Color.HSVToRGB(newH, y, z);
+        Instance.nextColor = Color.HSVToRGB(newH, saturation, value);
         return formerColor;
     }
 
