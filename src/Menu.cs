@@ -33,14 +33,14 @@ public class Menu : MonoBehaviour
 
     private IEnumerator WaitForPlay()
     {
-        fadeAnimator.SetTrigger("FadeIn");
+        fadeAnimator.SetTrigger(FadeIn);
         audioSource.PlayOneShot(audioClip[Random.Range(0, audioClip.Length)]);
         yield return new WaitForSeconds(0.37f);
         LoadNextScene();
     }
     private IEnumerator WaitForQuit()
     {
-        fadeAnimator.SetTrigger("FadeIn");
+        fadeAnimator.SetTrigger(FadeIn);
         audioSource.PlayOneShot(audioClip[Random.Range(0, audioClip.Length)]);
         yield return new WaitForSeconds(0.37f);
         Application.Quit();
